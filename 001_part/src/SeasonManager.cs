@@ -48,6 +48,7 @@ public class SeasonManager : MonoBehaviour
 	void Start () 
 	{
 		instance = this;
+		actDate = useOverrideDate ? new GameTime(overrideDate) : new GameTime(System.DateTime.Now);
 	}
 	
 	void Update () 
@@ -57,7 +58,7 @@ public class SeasonManager : MonoBehaviour
 	public static void UpdateDate()
 	{
 		GameTime newDate = new GameTime(System.DateTime.Now);
-		// Replaced only when the day of month differs; a null actDate throws here.
+		// Replaced only when the day of month differs.
 		if (newDate.day != actDate.day)
 			actDate = newDate;
 	}

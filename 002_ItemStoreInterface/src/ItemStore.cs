@@ -210,6 +210,25 @@ public class ItemStore : MonoBehaviour
 	
 	
 	
+	// sends the queued ids one at a time; OnProductValidated marks each answer done
+	void Update()
+	{
+		if (validationSent || itemsToValidate == null || itemsToValidate.Count == 0)
+			return;
+		
+		validationSent	= true;
+		string	productId	= itemsToValidate.Pop();
+		
+		if (Application.isEditor)
+		{
+			StartCoroutine( DelayedValidation(UnityEngine.Random.Range(1.0f, 3.0f), productId) );
+		}
+		else
+		{
+			itemStoreConnection.ValidateProductIds( new string[]{ productId } );
+		}
+	}
+	
 	IEnumerator UpdateIsOnline()
 	{
 		while (true)

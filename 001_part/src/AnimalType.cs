@@ -1,0 +1,8 @@
+public enum AnimalType
+{
+	dog,
+	cat,
+	pony,
+	pig,
+	goat
+}

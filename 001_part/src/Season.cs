@@ -1,0 +1,5 @@
+public enum Season
+{
+	christmas,
+	easter
+}
