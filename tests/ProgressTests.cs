@@ -83,7 +83,7 @@ public class ProgressTests : GameTest
 		Progress.AddXP(70);
 		Progress.AddMoney(40);
 		Progress.SpendMoney(15);
-		Host.Quit();
+		Host.Pause(true);
 
 		string content = File.ReadAllText(path, Encoding.Unicode);
 		Assert.Equal('1', content[0]);

@@ -26,6 +26,16 @@ public class StoreTests : GameTest
 		Assert.Contains(GUI.drawn, _line => _line.EndsWith(" A goat for the park.\\nIt eats everything."));
 		Assert.Contains(GUI.drawn, _line => _line.EndsWith(" [icon_goat]"));
 
+		// A drag locks the buttons; the rows fit the screen, so nothing scrolls.
+		Store store = GameObject.Find("ItemStore").GetComponent<Store>();
+		Input.mouseButton = true;
+		Input.mousePosition = new Vector3(640f, 300f, 0f);
+		Host.Frame();
+		Input.mousePosition = new Vector3(640f, 500f, 0f);
+		Host.Frame();
+		Assert.True(store.buttonLocked);
+		Assert.Equal(0f, store.scrolling);
+
 		HUD.ClosePopup(PopupType.box_store);
 		Host.Frame();
 		Assert.Empty(GUI.drawn);
