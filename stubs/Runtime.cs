@@ -201,8 +201,6 @@ namespace UnityEngine
 
 		public static Vector3 operator + (Vector3 _a, Vector3 _b) { return new Vector3(_a.x + _b.x, _a.y + _b.y, _a.z + _b.z); }
 		public static Vector3 operator - (Vector3 _a, Vector3 _b) { return new Vector3(_a.x - _b.x, _a.y - _b.y, _a.z - _b.z); }
-
-		public override string ToString () { return "(" + x + ", " + y + ", " + z + ")"; }
 	}
 
 	public struct Quaternion
@@ -228,13 +226,13 @@ namespace UnityEngine
 	/// </summary>
 	public struct Matrix4x4
 	{
-		public float m00, m11, m22, m33, m03, m13, m23;
+		public float m00, m11, m03, m13;
 
 		public static Matrix4x4 identity { get { return TRS(Vector3.zero, Quaternion.identity, new Vector3(1f, 1f, 1f)); } }
 
 		public static Matrix4x4 TRS (Vector3 _pos, Quaternion _q, Vector3 _s)
 		{
-			return new Matrix4x4 { m00 = _s.x, m11 = _s.y, m22 = _s.z, m33 = 1f, m03 = _pos.x, m13 = _pos.y, m23 = _pos.z };
+			return new Matrix4x4 { m00 = _s.x, m11 = _s.y, m03 = _pos.x, m13 = _pos.y };
 		}
 	}
 
@@ -270,7 +268,7 @@ namespace UnityEngine
 
 	public class RectOffset
 	{
-		public int left, right, top, bottom;
+		public int left, top, bottom;
 	}
 
 	public struct Color
@@ -297,13 +295,8 @@ namespace UnityEngine
 	/// </summary>
 	public class Texture2D : Texture
 	{
-		public int width;
-		public int height;
-
 		public Texture2D (int _width, int _height)
 		{
-			width = _width;
-			height = _height;
 		}
 	}
 
