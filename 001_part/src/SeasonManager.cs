@@ -58,8 +58,8 @@ public class SeasonManager : MonoBehaviour
 	public static void UpdateDate()
 	{
 		GameTime newDate = new GameTime(System.DateTime.Now);
-		// Replaced only when the day of month differs.
-		if (newDate.day != actDate.day)
+		// Replaced when the day, month or year differs.
+		if (newDate.day != actDate.day || newDate.month != actDate.month || newDate.year != actDate.year)
 			actDate = newDate;
 	}
 	

@@ -32,7 +32,7 @@ public class Snowglobe : MonoBehaviour {
 		pSystem = (ParticleSystem)gameObject.GetComponent(typeof(ParticleSystem));
 		pSystem.enableEmission = false;		
 		
-		acc = Input.acceleration;
+		accOld = Input.acceleration;
 		emissionRate = 0;
 		
 		startEmissionCounter = startEmissionDuration + startEmissionFade;
