@@ -199,7 +199,7 @@ public class Store : IScrollableWindow
             // button.
             if (fullVersion || items[i].bought)
             {
-                GUI.DrawTexture(instance.rectBought, (Texture)instance.styleBought.normal.background);
+                GUI.DrawTexture(instance.rectBought, instance.styleBought.normal.background);
             }
             else if (!store.isOnline)
             {
