@@ -89,11 +89,11 @@ public class Savegame : MonoBehaviour
 			
 			// Clear text alternates id and data lines; a trailing odd line is dropped by the
 			// integer division.
-			string[] savedata = enc.InClearText.Split('\n');
-			int count = savedata.Length / 2;
+			string[] lines = enc.InClearText.Split('\n');
+			int count = lines.Length / 2;
 			for (int i = 0; i < count; i ++)
 			{
-				Savegame.savedata.Add(new SavegameData(Convert.ToInt32(savedata[i*2]), savedata[i*2+1]));
+				Savegame.savedata.Add(new SavegameData(Convert.ToInt32(lines[i*2]), lines[i*2+1]));
 			}
 			
 			instance.DistributeSaveData();
